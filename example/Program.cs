@@ -16,13 +16,13 @@ String mergedFilePath = outFilePath + ".merged.ofd";
 List<String> srcFilePathList = args.Skip(1).Take(args.Length - 2).ToList();
 ConvertAgent agent = new ConvertAgent(args[0], ConvertAgent.ConvertAgentType.HTTP);
 
-var metas = new Dictionary<String, String> { { "title", "Example" } };
+Dictionary<String, String> metas = new Dictionary<String, String> { { "title", "Example" } };
 if (!agent.OfficeToOFD(srcFilePathList, mergedFilePath, metas))
 {
     return Fail("OfficeToOFD");
 }
-var textInfo = new TextInfo { Text = "EXAMPLE", FontName = "SimSun", FontSize = 12 };
-var markPosition = new MarkPosition { PageIndex = 0, X = 10, Y = 10, Width = 40, Height = 10 };
+TextInfo textInfo = new TextInfo { Text = "EXAMPLE", FontName = "SimSun", FontSize = 12 };
+MarkPosition markPosition = new MarkPosition { PageIndex = 0, X = 10, Y = 10, Width = 40, Height = 10 };
 bool isMarked = agent.AddTextMarkToOFD(mergedFilePath, outFilePath, textInfo, markPosition);
 System.IO.File.Delete(mergedFilePath);
 if (!isMarked)
@@ -30,21 +30,21 @@ if (!isMarked)
     return Fail("AddTextMarkToOFD");
 }
 
-var fileInfo = new Dictionary<String, String>();
+Dictionary<String, String> fileInfo = new Dictionary<String, String>();
 if (!agent.GetOFDFileInfo(outFilePath, ref fileInfo))
 {
     return Fail("GetOFDFileInfo");
 }
-foreach (var pair in fileInfo)
+foreach (KeyValuePair<String, String> pair in fileInfo)
 {
     Console.WriteLine(pair.Key + ": " + pair.Value);
 }
-var textDict = new Dictionary<int, String>();
+Dictionary<int, String> textDict = new Dictionary<int, String>();
 if (!agent.GetFileText(outFilePath, ref textDict))
 {
     return Fail("GetFileText");
 }
-foreach (var pair in textDict)
+foreach (KeyValuePair<int, String> pair in textDict)
 {
     Console.WriteLine("page " + pair.Key + ": " + pair.Value);
 }
