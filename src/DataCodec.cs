@@ -87,16 +87,8 @@ namespace pelrefen.yh_sdk
         /// </summary>
         public static IntPtr[] EncodeData(List<ImgInfo> imgInfoList)
         {
-            if (imgInfoList == null)
-            {
-                return null;
-            }
-            IntPtr[] imgInfoArr = new IntPtr[imgInfoList.Count];
-            for (int i = 0; i < imgInfoArr.Length; ++i)
-            {
-                imgInfoArr[i] = EncodeImage(2 * IntPtr.Size + 4, imgInfoList[i].ImageData, imgInfoList[i].ImageType);
-            }
-            return imgInfoArr;
+            return imgInfoList == null ? null
+                : imgInfoList.ConvertAll(imgInfo => EncodeImage(2 * IntPtr.Size + 4, imgInfo.ImageData, imgInfo.ImageType)).ToArray();
         }
 
         /// <summary>
@@ -105,16 +97,8 @@ namespace pelrefen.yh_sdk
         /// </summary>
         public static IntPtr[] EncodeData(List<AttachmentInfo> attachList)
         {
-            if (attachList == null)
-            {
-                return null;
-            }
-            IntPtr[] attachArr = new IntPtr[attachList.Count];
-            for (int i = 0; i < attachArr.Length; ++i)
-            {
-                attachArr[i] = AllocBlock(2 * IntPtr.Size, UTF8Marshaler.GetBytes(attachList[i].Name), UTF8Marshaler.GetBytes(attachList[i].FilePath));
-            }
-            return attachArr;
+            return attachList == null ? null
+                : attachList.ConvertAll(attach => AllocBlock(2 * IntPtr.Size, UTF8Marshaler.GetBytes(attach.Name), UTF8Marshaler.GetBytes(attach.FilePath))).ToArray();
         }
 
         /// <summary>
