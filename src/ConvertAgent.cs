@@ -8,7 +8,7 @@ namespace pelrefen.yh_sdk
     /// Wraps one native conversion agent handle. Every public method returns false rather than
     /// throwing when the handle is zero or a required argument is missing.
     /// </summary>
-    public class ConvertAgent
+    public class ConvertAgent : IDisposable
     {
         // 定义ConvertAgentType枚举
         public enum ConvertAgentType
@@ -268,13 +268,23 @@ namespace pelrefen.yh_sdk
         }
 
         /// <summary>
-        /// Releases only the agent handle, and only when the garbage collector finalizes the
-        /// object. The time of release is not deterministic. The handle is passed even when it is
-        /// zero.
+        /// Releases only the agent handle, when the garbage collector finalizes an object that was
+        /// not disposed. The handle is passed even when it is zero.
         /// </summary>
         ~ConvertAgent()
         {
             YH_FinalizeAgent(m_Agent);
+        }
+
+        /// <summary>
+        /// Releases the agent handle at once. The handle is then zero, so every public method
+        /// returns false, and a second call passes zero.
+        /// </summary>
+        public void Dispose()
+        {
+            YH_FinalizeAgent(m_Agent);
+            m_Agent = IntPtr.Zero;
+            GC.SuppressFinalize(this);
         }
 
         #endregion
@@ -387,9 +397,13 @@ namespace pelrefen.yh_sdk
             // metaDataLen is written by the native call. Its value is used only to tell an empty
             // result from a real one.
             IntPtr metaDataPtr = YH_GetMetaData(m_Agent, srcFilePath, ref metaDataLen);
-            // No buffer is freed on this path. A zero pointer means nothing was allocated.
+            // A zero pointer means nothing was allocated; a buffer with a zero length is freed.
             if (metaDataPtr == IntPtr.Zero || metaDataLen == 0)
             {
+                if (metaDataPtr != IntPtr.Zero)
+                {
+                    YH_DeleteMem(metaDataPtr);
+                }
                 return false;
             }
             UTF8Marshaler dataMarshaler = new UTF8Marshaler();
@@ -423,9 +437,13 @@ namespace pelrefen.yh_sdk
             }
             int fileInfoLen = 0;
             IntPtr fileInfoPtr = YH_GetOFDFileInfo(m_Agent, srcFilePath, ref fileInfoLen);
-            // A zero length counts as failure even when a pointer is returned.
+            // A zero length counts as failure even when a pointer is returned; that buffer is freed.
             if (fileInfoPtr == IntPtr.Zero || fileInfoLen == 0)
             {
+                if (fileInfoPtr != IntPtr.Zero)
+                {
+                    YH_DeleteMem(fileInfoPtr);
+                }
                 return false;
             }
             UTF8Marshaler infoMarshaler = new UTF8Marshaler();
@@ -527,10 +545,14 @@ namespace pelrefen.yh_sdk
                     System.Runtime.InteropServices.Marshal.FreeHGlobal(attachInfoArr[i]);
                 }
             }
-            // A zero pointer or zero length returns false. There is then no native text buffer to
-            // free.
+            // A zero pointer or zero length returns false. A buffer returned with a zero length is
+            // still freed.
             if (textPtr == IntPtr.Zero || textLen == 0)
             {
+                if (textPtr != IntPtr.Zero)
+                {
+                    YH_DeleteMem(textPtr);
+                }
                 return false;
             }
 
@@ -1109,9 +1131,13 @@ namespace pelrefen.yh_sdk
             int textLen = 0;
             // textLen is written by the native call and is used only to detect an empty result.
             IntPtr textPtr = YH_GetFileText(m_Agent, srcFilePath, ref textLen);
-            // A zero pointer means no native buffer, so nothing is freed on this path.
+            // A zero pointer means no native buffer; a buffer with a zero length is still freed.
             if (textPtr == IntPtr.Zero || textLen == 0)
             {
+                if (textPtr != IntPtr.Zero)
+                {
+                    YH_DeleteMem(textPtr);
+                }
                 return false;
             }
 
@@ -1152,6 +1178,10 @@ namespace pelrefen.yh_sdk
             IntPtr textPtr = YH_GetOcrText(m_Agent, srcFilePath, ref textLen);
             if (textPtr == IntPtr.Zero || textLen == 0)
             {
+                if (textPtr != IntPtr.Zero)
+                {
+                    YH_DeleteMem(textPtr);
+                }
                 return false;
             }
 
